@@ -146,8 +146,9 @@ namespace ObdeVex
 			try
 			{
 				// Reset before reading so a missing key or failed read still leaves the listen
-				// port at the default.
+				// and discoverer ports at their defaults.
 				m_ListenPort = DefaultPort;
+				m_DiscovererListenPort = DefaultDiscoverPort;
 				using (RegistryKey key = Registry.LocalMachine.OpenSubKey(strAppRegistryRoot))
 				{
 					if (key != null)
@@ -166,8 +167,7 @@ namespace ObdeVex
 						{
 							m_ListenPort = Convert.ToInt32(ob);
 						}
-						// If the key is missing or the read fails, the discoverer port is never
-						// assigned and stays at zero rather than the default.
+						// When the value is absent this yields the default discoverer port.
 						ob = key.GetValue(DiscovererPortRegistryValueName, DefaultDiscoverPort);
 						if (ob != null)
 						{
