@@ -36,15 +36,15 @@ namespace FirewallSetupAction
                 // for Add Port
                 INetFwOpenPorts fwPorts = fwProfile.GloballyOpenPorts;
                 INetFwOpenPort fwPort = null;
-                foreach (FirewallPortInfo source in portInfoList)
+                foreach (FirewallPortInfo portinfo in portInfoList)
                 {
                     // Open a port in the local firewall. Every property but Port and Protocol is optional.
                     fwPort = (INetFwOpenPort)getInstance("INetOpenPort");
                     // Port and Protocol are the only required properties; they also identify the
                     // entry that closeFirewall removes.
-                    fwPort.Port = source.Port;
-                    fwPort.Protocol = source.Protocol;
-                    fwPort.Name = source.Name;
+                    fwPort.Port = portinfo.Port;
+                    fwPort.Protocol = portinfo.Protocol;
+                    fwPort.Name = portinfo.Name;
 
                     fwPorts.Add(fwPort);
                 }
@@ -74,9 +74,9 @@ namespace FirewallSetupAction
 
                 // for Removing Ports
                 INetFwOpenPorts fwPorts = fwProfile.GloballyOpenPorts;
-                foreach (FirewallPortInfo source in portInfoList)
+                foreach (FirewallPortInfo portinfo in portInfoList)
                 {
-                    fwPorts.Remove(source.Port, source.Protocol);
+                    fwPorts.Remove(portinfo.Port, portinfo.Protocol);
                 }
                 fwPorts = null;
 
